@@ -138,15 +138,15 @@ namespace CommonLibrary.AreaSetting
 
             var compare = 0;
 
-            // Bounded by string length rather than token count; the token-count check inside ends
-            // the loop first when one name runs out.
-            var maxl = Math.Max(x.Length, y.Length);
+            // Bounded by the larger token count; the check inside ends the loop when one name runs
+            // out.
+            var maxl = Math.Max(tokensX.Length, tokensY.Length);
 
             for (var i = 0; i < maxl; i++)
             {
                 if (tokensX.Length < i + 1 || tokensY.Length < i + 1)
                 {
-                    // When one name has fewer tokens it sorts first; equal counts here give -1.
+                    // When one name has fewer tokens it sorts first.
                     compare = tokensX.Length > tokensY.Length ? 1 : -1;
                     break;
                 }
