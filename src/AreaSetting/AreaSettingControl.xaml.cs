@@ -115,9 +115,9 @@ namespace CommonLibrary.AreaSetting
                         parentItem.Tag = childItem;
                         tree.Items.Add(parentItem);
 
-                        // Dictionary.Add throws if the same camera item is reached twice through
+                        // Set, not added: the same camera item may be reached twice through
                         // different parents.
-                        dicSnapshot.Add(childItem, m_defaultImage);
+                        dicSnapshot[childItem] = m_defaultImage;
                     }
 
                     else if (childItem.HasChildren != HasChildren.No)
