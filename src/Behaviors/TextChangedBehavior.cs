@@ -12,7 +12,7 @@ namespace CommonLibrary.Behaviors
     public class TextChangedBehavior : Behavior<FrameworkElement>
     {
         public static readonly DependencyProperty TextBoxProperty =
-            DependencyProperty.Register("TextBox", typeof(TextBox), typeof(TextChangedBehavior), new PropertyMetadata(null));
+            DependencyProperty.Register("TextBox", typeof(TextBox), typeof(TextChangedBehavior), new PropertyMetadata(null, OnTextBoxChanged));
 
         public static readonly DependencyProperty IsTextBoxChangedProperty =
             DependencyProperty.Register("IsTextBoxChanged", typeof(bool), typeof(TextChangedBehavior), new PropertyMetadata(false));
@@ -31,8 +31,8 @@ namespace CommonLibrary.Behaviors
         }
 
         /// <summary>
-        /// TextBox is read only at attach time, so a TextBox bound or assigned later is never
-        /// subscribed, and the handler is never detached.
+        /// Subscribes the TextBox set before attach; OnTextBoxChanged takes one bound or assigned
+        /// later. The handler is never detached from the behavior's last TextBox.
         /// </summary>
         protected override void OnAttached()
         {
@@ -40,6 +40,19 @@ namespace CommonLibrary.Behaviors
             if (TextBox != null)
             {
                 TextBox.TextChanged += TextChanged;
+            }
+        }
+
+        private static void OnTextBoxChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            TextChangedBehavior behavior = (TextChangedBehavior)d;
+            if (e.OldValue != null)
+            {
+                ((TextBox)e.OldValue).TextChanged -= behavior.TextChanged;
+            }
+            if (e.NewValue != null && behavior.AssociatedObject != null)
+            {
+                ((TextBox)e.NewValue).TextChanged += behavior.TextChanged;
             }
         }
 
