@@ -492,6 +492,8 @@ namespace CommonLibrary.AreaSetting
 
             _mouseIsDown = true;
             startPoint = e.GetPosition(this.canvas);
+            // Snaps the rectangle to the pressed cell, so a click without a move covers that cell.
+            Canvas_MouseMove(sender, e);
         }
 
         private void Canvas_MouseMove(object sender, MouseEventArgs e)
@@ -565,8 +567,6 @@ namespace CommonLibrary.AreaSetting
             int endIndexX = (int)(Canvas.GetLeft(moveRectangle) + moveRectangle.Width) / 20;
             int startIndexY = (int)Canvas.GetTop(moveRectangle) / 30;
             int endIndexY = (int)(Canvas.GetTop(moveRectangle) + moveRectangle.Height) / 30;
-            // A click without a move uses the rectangle's previous position and size from the last
-            // drag.
             for (int i = startIndexX; i < endIndexX; i++)
             {
                 for (int j = startIndexY; j < endIndexY; j++)
