@@ -326,6 +326,7 @@ namespace CommonLibrary.AreaSetting
                 videoSource.Init(640, 480);
                 // Takes the frame at or before one minute ago, not the live frame.
                 JPEGData jpegData = videoSource.GetAtOrBefore(DateTime.UtcNow.AddMinutes(-1)) as JPEGData;
+                videoSource.Close();
 
                 if (jpegData == null || jpegData.Bytes.Length == 0)
                 {

@@ -31,6 +31,13 @@ namespace VideoOS.Platform.Data
 
             return new JPEGData(File.ReadAllBytes(item.FilePath));
         }
+
+        /// <summary>
+        /// The stand-in reads each file whole and holds nothing open, so there is nothing to release.
+        /// </summary>
+        public void Close()
+        {
+        }
     }
 
     public class JPEGData
