@@ -257,11 +257,13 @@ namespace CommonLibrary.AreaSetting
                     }
                     else
                     {
-                        // At most four cameras keep areas; a fifth is refused, but its tree node
-                        // was already painted red above and its cells stay drawn.
+                        // At most four cameras keep areas; a fifth is refused, and its tree node and
+                        // cells are cleared again, as nothing is stored for it.
                         if (dicHitmap.Count == 4)
                         {
                             MessageBox.Show(LanguageInstance.GetText("IDS_CMS_AREA_SETTING_MAX"));
+                            applyItem.Background = Brushes.Transparent;
+                            HiddenCanvasRect();
                         }
                         else
                         {
