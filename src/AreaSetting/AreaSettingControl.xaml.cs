@@ -34,7 +34,7 @@ namespace CommonLibrary.AreaSetting
         /// <summary>
         /// Indexed [column, row]; cell (i, j) sits at left i*20, top j*30.
         /// </summary>
-        private Rectangle[,] searchRect = new Rectangle[32, 16];
+        private Rectangle[,] searchRect = new Rectangle[GridWidthSize, GridHeightSize];
 
         /// <summary>
         /// Camera ObjectId to Base64 hitmap; held by reference, so edits here change the caller's
