@@ -457,7 +457,6 @@ namespace CommonLibrary.AreaSetting
 
         private bool GetCanvasHasRect()
         {
-            bool tempHas = false;
             for (int i = 0; i < GridWidthSize; i++)
             {
                 for (int j = 0; j < GridHeightSize; j++)
@@ -466,7 +465,7 @@ namespace CommonLibrary.AreaSetting
                 }
             }
 
-            return tempHas;
+            return false;
         }
 
         private string GetCanvasStrHitmap()
