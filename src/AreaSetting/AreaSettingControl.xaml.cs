@@ -562,7 +562,7 @@ namespace CommonLibrary.AreaSetting
         private void Canvas_MouseUp(object sender, MouseButtonEventArgs e)
         {
             if (_mouseIsDown == false) return;
-            bool isAdd = (btnToggleAdd.Tag.ToString() == "true") ? true : false;
+            bool isAdd = btnToggleAdd.Tag.ToString() == "true";
             // Converts the snapped rectangle back to cell indices; the end index is exclusive.
             // Example: left 20, width 40 covers columns 1 and 2.
             int startIndexX = (int)Canvas.GetLeft(moveRectangle) / 20;
