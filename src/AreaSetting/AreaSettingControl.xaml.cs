@@ -595,7 +595,7 @@ namespace CommonLibrary.AreaSetting
         /// </summary>
         private void Canvas_MouseEnter(object sender, MouseEventArgs e)
         {
-            if (e.LeftButton.ToString() == "Released")
+            if (e.LeftButton == MouseButtonState.Released)
             {
                 _mouseIsDown = false;
                 moveRectangle.Visibility = Visibility.Hidden;
