@@ -110,10 +110,10 @@ namespace CommonLibrary.AreaSetting
                     if (childItem.FQID.Kind == Kind.Camera && childItem.FQID.FolderType == FolderType.No)
 
                     {
-                        TreeViewItem parentItem = new TreeViewItem();
-                        parentItem.Header = childItem.Name;
-                        parentItem.Tag = childItem;
-                        tree.Items.Add(parentItem);
+                        TreeViewItem cameraTreeViewItem = new TreeViewItem();
+                        cameraTreeViewItem.Header = childItem.Name;
+                        cameraTreeViewItem.Tag = childItem;
+                        tree.Items.Add(cameraTreeViewItem);
 
                         // Set, not added: the same camera item may be reached twice through
                         // different parents.
